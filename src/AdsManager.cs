@@ -1,0 +1,93 @@
+using System;
+using GoogleMobileAds.Api;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class AdsManager : MonoBehaviour
+{
+	private static BannerView bannerView = null;
+	private const string adUnitId_banner = "YOUR_BANNER_AD_UNIT_ID";
+	private const string adUnitId_int = "YOUR_INTERSTITIAL_AD_UNIT_ID";
+
+	public GameObject waitObj;
+
+	public static bool interstitialPlaying;
+
+	void Start()
+	{
+		admob_initBanner();
+		admob_RequestInterstitial();
+	}
+
+	// [Ads]============================
+	void admob_initBanner()
+	{
+		bannerView = new BannerView(adUnitId_banner, AdSize.Banner, AdPosition.Top);
+		AdRequest request = new AdRequest.Builder().Build();
+		bannerView.LoadAd(request);
+	}
+
+	public void admob_showBanner()
+	{
+		// Builds and loads the banner if it does not exist yet, so Show always has one.
+		if (bannerView == null)
+		{
+			admob_initBanner();
+		}
+		bannerView.Show();
+	}
+
+	public void admob_hideBanner()
+	{
+		if (bannerView != null) bannerView.Hide();
+	}
+	// ================================
+
+	// [Interstitial Ads] ==================================================
+
+	private static InterstitialAd interstitial;
+
+	private void admob_RequestInterstitial()
+	{
+		// Static, so only one interstitial is ever created and loaded per run.
+		if (interstitial == null)
+		{
+			interstitial = new InterstitialAd(adUnitId_int);
+			// Create an empty ad request
+			AdRequest request = new AdRequest.Builder().Build();
+
+			// Load the interstitial with the request
+			interstitial.LoadAd(request);
+
+			// The handler is attached once, together with the single static ad, so the close
+			// callback never stacks up.
+			interstitial.OnAdClosed += new EventHandler<EventArgs>(onInterstitialClose);
+		}
+
+
+	}
+
+	void onInterstitialClose(System.Object s, EventArgs e)
+	{
+		interstitialPlaying = false;
+	}
+	public void admob_showInterstitialAds()
+	{
+		if (interstitial == null) return;
+
+		if (interstitial.IsLoaded())
+		{
+			interstitial.Show();
+			// Cleared again only by the close callback, so it stays set for as long as the ad is
+			// on screen.
+			interstitialPlaying = true;
+		}
+		else
+		{
+			// Not loaded yet, so check again every half second until it is; this keeps retrying
+			// with no limit while the ad stays unloaded.
+			Invoke("admob_showInterstitialAds", .5f);
+		}
+	}
+
+}
