@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Reflection;
+using GoogleMobileAds.Api;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class GameTests
+{
+	const BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+	/// <summary>
+	/// A first run: the game's statics reset and an empty PlayerPrefs file of its own.
+	/// </summary>
+	static Scene fresh(int width = 720, int height = 1280)
+	{
+		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+		nines.config = new nines.CConfig();
+		typeof(AdsManager).GetField("bannerView", hidden).SetValue(null, null);
+		typeof(AdsManager).GetField("interstitial", hidden).SetValue(null, null);
+		AdsManager.interstitialPlaying = false;
+		BannerView.shown = null;
+		InterstitialAd.open = null;
+		return new Scene(width, height);
+	}
+
+	/// <summary>
+	/// Lays out the board through cube's own addBlock_fix: rows top first, each cell a level or '.'.
+	/// </summary>
+	static void lay(Scene s, params string[] rows)
+	{
+		GameObject[,] matrix = (GameObject[,])typeof(cube).GetField("matrix", hidden).GetValue(s.cubeSc);
+		foreach(GameObject obj in matrix)
+			UnityEngine.Object.Destroy(obj);
+		Array.Clear(matrix);
+		for(int i = 0; i < rows.Length; i++)
+		{
+			string[] cells = rows[i].Split(' ');
+			for(int col = 0; col < cells.Length; col++)
+			{
+				if(cells[col] != ".")
+					typeof(cube).GetMethod("addBlock_fix", hidden).Invoke(s.cubeSc, new object[] { 5 - i, col, int.Parse(cells[col]) });
+			}
+		}
+		s.Frames(1);
+	}
+
+	static int tiles(Scene s)
+	{
+		int n = 0;
+		foreach(string c in s.Board())
+			n += c == null ? 0 : 1;
+		return n;
+	}
+
+	[Fact]
+	public void StartStoresTheDefaultsAndShowsTheRecord()
+	{
+		Scene s = fresh();
+		Assert.NotEqual(string.Empty, PlayerPrefs.GetString("profile", string.Empty));
+		Assert.StartsWith("select screen: record 00000000, picture level 0 (1)", s.Screen());
+		Assert.False(s.gameObj.activeInHierarchy);
+	}
+
+	[Fact]
+	public void PlayStartsARoundOfFourTiles()
+	{
+		Scene s = fresh();
+		string screen = s.Run("play");
+		Assert.Equal(4, tiles(s));
+		Assert.Contains("tip: slide to move,merge to get larger one", screen);
+		Assert.Contains("challenge: level 1 (3)", screen);
+		Assert.Contains("banner shown", screen);
+		Assert.Contains("sounds: click, start", screen);
+		Assert.Equal(-440, s.menuObj.transform.localPosition.x);
+	}
+
+	[Fact]
+	public void ArrowKeysSlideAndMergeThreeEqualTiles()
+	{
+		Scene s = fresh();
+		s.Run("play");
+		lay(s, ". . . . . .", ". . . . . .", ". . . . . .", ". . . . . .", "0 . . . . .", ". 1 . 1 1 .");
+		string screen = s.Run("left");
+		Assert.Equal("9", s.Board()[0, 0]);
+		Assert.Equal("1", s.Board()[1, 0]);
+		Assert.Equal(3, tiles(s));
+		Assert.Contains("sounds: merge", screen);
+		Assert.Contains("tip: 3 power of 2 is 9", screen);
+		Assert.Contains("challenge: level 3 (27)", screen);
+		nines.config = new nines.CConfig();
+		new Scene();
+		Assert.Equal(2, nines.config.curMaxIndex);
+
+		s = new Scene();
+		s.Run("play");
+		lay(s, "0 1 . . . .");
+		string before = s.Screen();
+		Assert.Equal(before, s.Run("left"));
+		Assert.Equal(2, tiles(s));
+	}
+}
