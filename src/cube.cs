@@ -537,9 +537,10 @@ public class cube : MonoBehaviour
 		if(newindex >= prefab_blocks.Length)
 			return false;
 
-		// The merged tile is queued, not spawned yet. updateMoving creates it at the first
-		// position once every sliding tile has arrived.
-		addList.Add(new addEleItem((int)mposs[0].x, (int)mposs[0].y, newindex));
+		// The merged tile is queued, not spawned yet, and only outside preview. updateMoving
+		// creates it at the first position once every sliding tile has arrived.
+		if(!bSim)
+			addList.Add(new addEleItem((int)mposs[0].x, (int)mposs[0].y, newindex));
 
 		//merge
 		Vector2 center = matrixPos[(int)mposs[0].x, (int)mposs[0].y];

@@ -32,10 +32,9 @@ public class GameTests
 	/// </summary>
 	static void lay(Scene s, params string[] rows)
 	{
-		GameObject[,] matrix = (GameObject[,])typeof(cube).GetField("matrix", hidden).GetValue(s.cubeSc);
-		foreach(GameObject obj in matrix)
+		foreach(GameObject obj in matrix(s))
 			UnityEngine.Object.Destroy(obj);
-		Array.Clear(matrix);
+		Array.Clear(matrix(s));
 		for(int i = 0; i < rows.Length; i++)
 		{
 			string[] cells = rows[i].Split(' ');
@@ -46,6 +45,11 @@ public class GameTests
 			}
 		}
 		s.Frames(1);
+	}
+
+	static GameObject[,] matrix(Scene s)
+	{
+		return (GameObject[,])typeof(cube).GetField("matrix", hidden).GetValue(s.cubeSc);
 	}
 
 	static int tiles(Scene s)
@@ -100,6 +104,36 @@ public class GameTests
 		lay(s, "0 1 . . . .");
 		string before = s.Screen();
 		Assert.Equal(before, s.Run("left"));
+		Assert.Equal(2, tiles(s));
+	}
+
+	[Fact]
+	public void DragPreviewsThenMovesOrPutsTheTilesBack()
+	{
+		Scene s = fresh();
+		s.Run("play");
+		lay(s, ". 0 . . . .");
+		s.Drag(500, 640, 460, 640);
+		Assert.Equal(-2.25f, matrix(s)[5, 1].transform.localPosition.x);
+		Assert.Equal(1, tiles(s));
+
+		s.Drag(500, 640, 400, 640, false);
+		Assert.InRange(matrix(s)[5, 1].transform.localPosition.x, -3.7f, -2.3f);
+		Input.mouseHeld = false;
+		Input.mouseUp = true;
+		s.Frames(30);
+		Assert.Equal("1", s.Board()[5, 0]);
+		Assert.Equal(2, tiles(s));
+	}
+
+	[Fact]
+	public void DragPreviewQueuesNoMergedTile()
+	{
+		Scene s = fresh();
+		s.Run("play");
+		lay(s, ". 0 0 0 . .");
+		s.Drag(500, 640, 100, 640);
+		Assert.Equal("3", s.Board()[5, 0]);
 		Assert.Equal(2, tiles(s));
 	}
 }
