@@ -206,8 +206,10 @@ public class Scene
 		case "drag":
 			if(w.Length != 5)
 				return "drag takes X1 Y1 X2 Y2\n";
-			Drag(float.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4]));
-			break;
+			Drag(float.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4]), false);
+			string held = "held: " + status();
+			Release();
+			return held + Screen();
 		case "wait":
 			if(w.Length != 2)
 				return "wait takes S\n";
@@ -258,8 +260,12 @@ public class Scene
 			Input.mousePosition = new Vector3(x1 + (x2 - x1) * i / 10, y1 + (y2 - y1) * i / 10);
 			Frames(1);
 		}
-		if(!release)
-			return;
+		if(release)
+			Release();
+	}
+
+	public void Release()
+	{
 		Input.mouseHeld = false;
 		Input.mouseUp = true;
 		Frames(fps / 2);
@@ -319,6 +325,11 @@ public class Scene
 		}
 	}
 
+	string status()
+	{
+		return string.Format("banner {0}, interstitial {1}, blur {2} (size {3:0.0}, iterations {4})\n", BannerView.shown != null ? "shown" : "hidden", InterstitialAd.open != null ? "open" : "closed", blurSc.enabled ? "on" : "off", blurSc.blurSize, blurSc.blurIterations);
+	}
+
 	/// <summary>
 	/// What the screen shows, and the sounds played since it was last shown.
 	/// </summary>
@@ -342,7 +353,7 @@ public class Scene
 				grid(s, Labels());
 			}
 		}
-		s.AppendLine(string.Format("banner {0}, interstitial {1}, blur {2} (size {3:0.0}, iterations {4})", BannerView.shown != null ? "shown" : "hidden", InterstitialAd.open != null ? "open" : "closed", blurSc.enabled ? "on" : "off", blurSc.blurSize, blurSc.blurIterations));
+		s.Append(status());
 		s.AppendLine("sounds: " + (AudioSource.played.Count > 0 ? string.Join(", ", AudioSource.played) : "none"));
 		AudioSource.played.Clear();
 		return s.ToString();

@@ -52,6 +52,19 @@ public class GameTests
 		return (GameObject[,])typeof(cube).GetField("matrix", hidden).GetValue(s.cubeSc);
 	}
 
+	/// <summary>
+	/// Ends a round: a full board of levels 2 and 3, none three in a line, that one move to the
+	/// left fills.
+	/// </summary>
+	static Scene over()
+	{
+		Scene s = fresh();
+		s.Run("play");
+		lay(s, ". 3 2 3 2 3", "3 2 3 2 3 2", "2 3 2 3 2 3", "3 2 3 2 3 2", "2 3 2 3 2 3", "3 2 3 2 3 2");
+		s.Run("left");
+		return s;
+	}
+
 	static int tiles(Scene s)
 	{
 		int n = 0;
@@ -119,9 +132,7 @@ public class GameTests
 
 		s.Drag(500, 640, 400, 640, false);
 		Assert.InRange(matrix(s)[5, 1].transform.localPosition.x, -3.7f, -2.3f);
-		Input.mouseHeld = false;
-		Input.mouseUp = true;
-		s.Frames(30);
+		s.Release();
 		Assert.Equal("1", s.Board()[5, 0]);
 		Assert.Equal(2, tiles(s));
 	}
@@ -135,5 +146,57 @@ public class GameTests
 		s.Drag(500, 640, 100, 640);
 		Assert.Equal("3", s.Board()[5, 0]);
 		Assert.Equal(2, tiles(s));
+	}
+
+	[Fact]
+	public void GameOverCountsTheTilesAndSavesTheBestScore()
+	{
+		Scene s = over();
+		Assert.Equal(36, tiles(s));
+		int sum = 0;
+		foreach(string label in s.Labels())
+			sum += int.Parse(label);
+		Assert.Equal("81", s.Labels()[0, 0]);
+		Assert.Equal("18", s.Labels()[0, 1]);
+		Assert.Equal(sum, s.cubeSc.score);
+		string screen = s.Run("wait 1");
+		Assert.Contains("score: " + sum, screen);
+		Assert.Contains("tip: game end. slide back", screen);
+		Assert.Equal(-800, s.menuObj.transform.localPosition.x);
+		Assert.False(s.challengeObj.activeInHierarchy);
+		Assert.Equal(sum, nines.config.bestScore);
+		nines.config = new nines.CConfig();
+		Assert.Contains("record " + sum.ToString("00000000"), new Scene().Screen());
+	}
+
+	[Fact]
+	public void InterstitialHoldsTheBoardUntilClosed()
+	{
+		Scene s = over();
+		Assert.Contains("interstitial closed, blur off", s.Run("wait 1.5"));
+		Assert.Contains("interstitial open, blur on (size 0.0, iterations 1)", s.Run("drag 360 400 360 900"));
+		Assert.True(AdsManager.interstitialPlaying);
+		s.Run("close");
+		Assert.False(AdsManager.interstitialPlaying);
+		Assert.Contains("held: banner shown, interstitial closed, blur on (size 1.8, iterations 0)", s.Run("drag 360 640 360 700"));
+	}
+
+	[Fact]
+	public void DragAfterGameOverBlursBackToTheSelectScreen()
+	{
+		Scene s = over();
+		s.Run("wait 2");
+		s.Run("close");
+		Assert.Contains("blur on (size 0.0, iterations 1)", s.Run("drag 360 640 360 700"));
+		string screen = s.Run("drag 360 600 360 740");
+		Assert.Contains("held: banner shown, interstitial closed, blur on (size 4.2, iterations 1)", screen);
+		Assert.Contains("game screen", screen);
+		s.Run("wait 1.5");
+		Assert.Contains("select screen: record " + s.cubeSc.score.ToString("00000000"), s.Screen());
+		Assert.Empty(s.eleScoreObj.transform.children);
+		s.Run("wait 2");
+		Assert.InRange(s.blurSc.blurSize, -0.1f, 0);
+		Assert.Equal(0, s.blurSc.blurIterations);
+		Assert.Contains("tip: slide to move", s.Run("play"));
 	}
 }
