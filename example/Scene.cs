@@ -362,6 +362,7 @@ public class Scene
 	public static void Main(string[] args)
 	{
 		Scene scene = args.Length == 2 ? new Scene(int.Parse(args[0]), int.Parse(args[1])) : new Scene();
+		Console.WriteLine(string.Format("screen {0}x{1}: camera size {2:0.0}, canvases match {3} and {4}", scene.cam.pixelWidth, scene.cam.pixelHeight, scene.cam.orthographicSize, scene.gameUIObj.GetComponent<CanvasScaler>().matchWidthOrHeight, scene.selectUIObj.GetComponent<CanvasScaler>().matchWidthOrHeight));
 		Console.Write(scene.Screen());
 		string line;
 		while((line = Console.ReadLine()) != null && line.Trim() != "quit")

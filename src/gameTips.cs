@@ -98,6 +98,7 @@ public class gameTips : MonoBehaviour{
             tex.text = "slide to move,merge to get larger one";
         }
        
+        CancelInvoke("randomShow");
         Invoke("randomShow",UnityEngine.Random.Range(20f, 35f));
     }
     /// <summary>
@@ -157,7 +158,8 @@ public class gameTips : MonoBehaviour{
                 tex.text = powertext_en[index];
             }
         }
-        // The next proverb follows 20–35 s after a power caption.
+        // The next proverb follows 20–35 s after a power caption, in place of the one pending.
+        CancelInvoke("randomShow");
         Invoke("randomShow", UnityEngine.Random.Range(20f, 35f));
     }
 }

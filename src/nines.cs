@@ -84,6 +84,10 @@ public class nines : MonoBehaviour {
         {
             cubeSc.setGame();
             audio.playStart();
+            if (startGameEvent != null)
+            {
+                startGameEvent();
+            }
         }
         else
         {

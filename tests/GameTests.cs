@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using GoogleMobileAds.Api;
@@ -56,13 +58,20 @@ public class GameTests
 	/// Ends a round: a full board of levels 2 and 3, none three in a line, that one move to the
 	/// left fills.
 	/// </summary>
+	static readonly string[] full = { ". 3 2 3 2 3", "3 2 3 2 3 2", "2 3 2 3 2 3", "3 2 3 2 3 2", "2 3 2 3 2 3", "3 2 3 2 3 2" };
+
 	static Scene over()
 	{
 		Scene s = fresh();
 		s.Run("play");
-		lay(s, ". 3 2 3 2 3", "3 2 3 2 3 2", "2 3 2 3 2 3", "3 2 3 2 3 2", "2 3 2 3 2 3", "3 2 3 2 3 2");
+		lay(s, full);
 		s.Run("left");
 		return s;
+	}
+
+	static string tip(Scene s)
+	{
+		return s.tipObj.GetComponent<Text>().text;
 	}
 
 	static int tiles(Scene s)
@@ -198,5 +207,130 @@ public class GameTests
 		Assert.InRange(s.blurSc.blurSize, -0.1f, 0);
 		Assert.Equal(0, s.blurSc.blurIterations);
 		Assert.Contains("tip: slide to move", s.Run("play"));
+	}
+
+	[Fact]
+	public void MenuPausesTheRoundAndPlayResumesIt()
+	{
+		Scene s = fresh();
+		s.Run("play");
+		string[,] board = s.Board();
+		string screen = s.Run("menu");
+		Assert.StartsWith("select screen", screen);
+		Assert.Contains("banner hidden", screen);
+		Assert.Contains("sounds: click", screen);
+		s.Run("wait 40");
+		Assert.Equal("slide to move,merge to get larger one", tip(s));
+		Assert.Contains("sounds: click\n", s.Run("play"));
+		Assert.Equal(board, s.Board());
+		s.Run("wait 2");
+		Assert.Equal("slide to move,merge to get larger one", tip(s));
+		s.Run("wait 7.5");
+		Assert.NotEqual("slide to move,merge to get larger one", tip(s));
+	}
+
+	[Fact]
+	public void RestartDealsANewBoardAndItsOwnTips()
+	{
+		Scene s = fresh();
+		s.Run("play");
+		lay(s, ". 0 . 1 . .");
+		Assert.Contains("sounds: move", s.Run("left"));
+		s.Run("menu");
+		s.Run("play");
+		string screen = s.Run("restart");
+		Assert.Equal(4, tiles(s));
+		Assert.Equal(0, s.cubeSc.score);
+		Assert.Contains("tip: slide to move,merge to get larger one", screen);
+		Assert.Contains("sounds: click\n", screen);
+		s.Run("wait 19");
+		Assert.Equal("slide to move,merge to get larger one", tip(s));
+	}
+
+	[Fact]
+	public void ProverbsFollowTheStartTipAfter20To35Seconds()
+	{
+		Scene s = fresh();
+		s.Run("play");
+		s.Run("wait 19");
+		Assert.Equal("slide to move,merge to get larger one", tip(s));
+		s.Run("wait 16");
+		Assert.Contains(tip(s), new[] { "Three generations to make a gentleman", "When three know it,all know it", "Tow is company, three is none" });
+	}
+
+	[Fact]
+	public void TextsAreChineseWhenTheSystemLanguageIs()
+	{
+		CultureInfo.CurrentUICulture = new CultureInfo("zh-CN");
+		try
+		{
+			Scene s = fresh();
+			string screen = s.Run("play");
+			Assert.Contains("tip: 滑动来移动 / 合并得到更大的数字", screen);
+			Assert.Contains("on challenge_cn", screen);
+			lay(s, "1 1 1 . . .");
+			Assert.Contains("tip: 3的2次方是9", s.Run("left"));
+			s.Run("wait 35");
+			Assert.Matches("^\\p{IsCJKUnifiedIdeographs}", tip(s));
+			Assert.Equal("游戏结束，滑动返回", tip(over()));
+		}
+		finally
+		{
+			CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
+		}
+	}
+
+	[Fact]
+	public void ChallengeShowsTheLevelAfterTheHighestEverReached()
+	{
+		Scene s = fresh();
+		nines.setMaxIndex(4);
+		Assert.Contains("challenge: level 5 (243) on challenge_en", s.Run("play"));
+		nines.setMaxIndex(16);
+		lay(s, "16 16 16 . . .");
+		Assert.Contains("challenge: level 17 (129140163) on challenge_extreme_en", s.Run("left"));
+	}
+
+	[Fact]
+	public void ProfileIsStoredEncryptedAtOnceAndReadAtTheNextStart()
+	{
+		fresh();
+		nines.setBestScore(1234);
+		nines.setMaxIndex(3);
+		Assert.DoesNotContain("bestScore", PlayerPrefs.GetString("profile", string.Empty));
+		nines.config = new nines.CConfig();
+		Assert.StartsWith("select screen: record 00001234, picture level 3 (27)", new Scene().Screen());
+	}
+
+	[Fact]
+	public void ScreenAdapterFitsNarrowAndWideScreens()
+	{
+		Scene s = fresh(540, 1200);
+		Assert.Equal(12, s.cam.orthographicSize, 3);
+		Assert.Equal(0, s.gameUIObj.GetComponent<CanvasScaler>().matchWidthOrHeight);
+		Assert.Equal(0, s.selectUIObj.GetComponent<CanvasScaler>().matchWidthOrHeight);
+		s = fresh(900, 1200);
+		Assert.Equal(9.6, s.cam.orthographicSize, 3);
+		Assert.Equal(1, s.gameUIObj.GetComponent<CanvasScaler>().matchWidthOrHeight);
+		Assert.Equal(1, s.selectUIObj.GetComponent<CanvasScaler>().matchWidthOrHeight);
+	}
+
+	[Fact]
+	public void EventsReachTheirSubscribers()
+	{
+		Scene s = fresh();
+		List<string> events = new List<string>();
+		s.ninesSc.startGameEvent += () => events.Add("start");
+		s.cubeSc.moveBeforeEvent += () => events.Add("moveBefore");
+		s.cubeSc.moveAfterEvent += () => events.Add("moveAfter");
+		s.cubeSc.gameoverBeforeEvent += () => events.Add("gameoverBefore");
+		s.cubeSc.gameoverAfterEvent += () => events.Add("gameoverAfter");
+		s.Run("play");
+		s.Run("menu");
+		s.Run("play");
+		lay(s, full);
+		s.Run("left");
+		s.Run("wait 2");
+		Assert.Equal(new[] { "start", "moveBefore", "moveAfter", "gameoverBefore", "gameoverAfter" }, events);
 	}
 }
