@@ -49,7 +49,7 @@ public class AdsManager : MonoBehaviour
 
 	private void admob_RequestInterstitial()
 	{
-		// Static, so only one interstitial is ever created and loaded per run.
+		// Static, so one interstitial is loaded at a time; a shown one is replaced once it closes.
 		if (interstitial == null)
 		{
 			interstitial = new InterstitialAd(adUnitId_int);
@@ -59,8 +59,8 @@ public class AdsManager : MonoBehaviour
 			// Load the interstitial with the request
 			interstitial.LoadAd(request);
 
-			// The handler is attached once, together with the single static ad, so the close
-			// callback never stacks up.
+			// The handler is attached once per ad, together with it, so the close callback never
+			// stacks up.
 			interstitial.OnAdClosed += new EventHandler<EventArgs>(onInterstitialClose);
 		}
 
@@ -70,6 +70,10 @@ public class AdsManager : MonoBehaviour
 	void onInterstitialClose(System.Object s, EventArgs e)
 	{
 		interstitialPlaying = false;
+		// An interstitial shows only once, so load a new one for the next game over.
+		interstitial.Destroy();
+		interstitial = null;
+		admob_RequestInterstitial();
 	}
 	public void admob_showInterstitialAds()
 	{

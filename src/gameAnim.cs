@@ -189,7 +189,7 @@ public class gameAnim : MonoBehaviour{
         {
             cr2.a = 1;
         }
-        challengeImg.material.color = cr;
+        challengeImg.material.color = cr2;
         Color cr3 = challengePicImg.material.color;
         cr3.a += 0.05f;
         if (cr3.a >= 1)
@@ -202,7 +202,7 @@ public class gameAnim : MonoBehaviour{
                 challengeOK = true;
             }
         }
-        challengePicImg.material.color = cr;
+        challengePicImg.material.color = cr3;
 
         // The loop stops only once the buttons are in place and the subtitle and challenge have
         // faded in.

@@ -1,6 +1,7 @@
 // Stand-in for the Google Mobile Ads Unity SDK (GoogleMobileAds.Api): no network and no real ads.
 // Every ad loads at once; a banner is on screen between Show and Hide, and a shown interstitial
 // stays open until the user closes it (Close, the start's `close`), which raises OnAdClosed.
+// An interstitial shows once: after Show it is no longer loaded.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -83,6 +84,7 @@ namespace GoogleMobileAds.Api
 		public void Show()
 		{
 			open = this;
+			loaded = false;
 		}
 
 		public void Close()
@@ -90,6 +92,11 @@ namespace GoogleMobileAds.Api
 			open = null;
 			if(OnAdClosed != null)
 				OnAdClosed(this, EventArgs.Empty);
+		}
+
+		public void Destroy()
+		{
+			loaded = false;
 		}
 	}
 }

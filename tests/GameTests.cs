@@ -188,6 +188,12 @@ public class GameTests
 		s.Run("close");
 		Assert.False(AdsManager.interstitialPlaying);
 		Assert.Contains("held: banner shown, interstitial closed, blur on (size 1.8, iterations 0)", s.Run("drag 360 640 360 700"));
+		s.Run("drag 360 400 360 900");
+		s.Run("wait 2");
+		s.Run("play");
+		lay(s, full);
+		s.Run("left");
+		Assert.Contains("interstitial open", s.Run("wait 2.5"));
 	}
 
 	[Fact]
@@ -256,6 +262,14 @@ public class GameTests
 		Assert.Equal("slide to move,merge to get larger one", tip(s));
 		s.Run("wait 16");
 		Assert.Contains(tip(s), new[] { "Three generations to make a gentleman", "When three know it,all know it", "Tow is company, three is none" });
+
+		s = fresh();
+		s.Run("play");
+		s.Run("wait 18");
+		lay(s, "1 1 1 . . .");
+		s.Run("left");
+		s.Run("wait 17");
+		Assert.Equal("3 power of 2 is 9", tip(s));
 	}
 
 	[Fact]
