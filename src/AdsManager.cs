@@ -61,7 +61,7 @@ public class AdsManager : MonoBehaviour
 
 			// The handler is attached once per ad, together with it, so the close callback never
 			// stacks up.
-			interstitial.OnAdClosed += new EventHandler<EventArgs>(onInterstitialClose);
+			interstitial.OnAdClosed += onInterstitialClose;
 		}
 
 
